@@ -1,0 +1,7 @@
+namespace Keysight.XFramework.Common.Transactions
+{
+    public interface IUndoUnit
+    {
+        string Description { get; }
+    }
+}
