@@ -1,0 +1,41 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using Keysight.XFramework.Common;
+using Keysight.XFramework.Controls;
+using Xunit;
+
+namespace Keysight.XFramework.Tests
+{
+    public class ConversionTests
+    {
+        [Fact]
+        public void WrappedTypeConverterConvertsBothWays()
+        {
+            var converter = TypeDescriptor.GetConverter(typeof(int)).GetValueConverter();
+            Assert.Equal("42", converter.ConvertToString(42));
+            Assert.Equal(42, converter.ConvertFromString("42", typeof(int)));
+            Assert.Equal(7, converter.ConvertFromString<int>("7"));
+        }
+
+        [Fact]
+        public void CulturesBecomeFormatProviders()
+        {
+            Assert.Same(CultureInfo.CurrentCulture, ValueConverterCulture.CurrentUICulture.ToFormatProvider());
+            Assert.Same(CultureInfo.InvariantCulture, ValueConverterCulture.InvariantCulture.ToFormatProvider());
+            Assert.Throws<NotSupportedException>(() => ((ValueConverterCulture)5).ToFormatProvider());
+        }
+
+        [Fact]
+        public void StringExtensions()
+        {
+            Assert.Equal("max Power Dbm 12", "maxPowerDbm12".CamelCaseToLabel());
+            Assert.Equal("ef", "abcdef".Right(2));
+            Assert.Equal("Abc", "AbcView".RemoveSuffix("View"));
+            Assert.Equal("AbcView", "AbcView".RemoveSuffix("Model"));
+            Assert.Equal("Abc", "AbcModelView".RemoveSuffixes("View", "Model"));
+            Assert.Equal("AbcView", "AbcViewModel".RemoveSuffixes("View", "Model"));
+            Assert.Equal("a, b", new[] { "a", "b" }.Join(", "));
+        }
+    }
+}
