@@ -318,9 +318,12 @@ namespace Keysight.XFramework.Model.Infrastructure
         /// </summary>
         internal Type GetType(PluginInfo plugin, string typeName)
         {
-            // Throws KeyNotFoundException if nothing has been loaded for the plugin. Otherwise the
-            // first matching type in load order is returned.
-            Type type = m_privateAssemblies[plugin].Select(assembly => assembly.GetType(typeName, false)).FirstOrDefault(t => t != null);
+            // Null if nothing has been loaded for the plugin. Otherwise the first matching type in
+            // load order is returned.
+            List<Assembly> privates;
+            if (!m_privateAssemblies.TryGetValue(plugin, out privates))
+                return null;
+            Type type = privates.Select(assembly => assembly.GetType(typeName, false)).FirstOrDefault(t => t != null);
             return type;
         }
     }

@@ -77,11 +77,11 @@ namespace Keysight.XFramework.Model.Infrastructure
         }
 
         /// <summary>
-        /// Returns the type name, not the plugin name.
+        /// Returns the plugin name.
         /// </summary>
         public override string ToString()
         {
-            return base.ToString();
+            return Name;
         }
     }
 }

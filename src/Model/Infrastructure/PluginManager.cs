@@ -29,8 +29,8 @@ namespace Keysight.XFramework.Model.Infrastructure
 
             // The installed catalog is fixed here, and both entries are host plugins located
             // relative to the entry assembly's folder.
-            m_installedPlugins.Add( new PluginInfo { Id = new PluginId( "SpectrumAnalyzer, 1.0" ), Name = "Spectrum Analyzer", BinDirectory = @"..\Plugins\SpectrumAnalyzerHost\1.0", Assembly = "SpectrumAnalyzerHost.dll", EntryPoint = "Keysight.SignalStudio.SpectrumAnalyzer.SpectrumAnalyzerHost", IsHost = true } );
-            m_installedPlugins.Add( new PluginInfo { Id = new PluginId( "TestHost, 1.0" ), Name = "Test Host", BinDirectory = @"..\Plugins\TestHost\1.0", Assembly = "TestHost.dll", EntryPoint = "Keysight.SignalStudio.Test.Host.TestHost", IsHost = true } );
+            m_installedPlugins.Add( new PluginInfo { Id = new PluginId( "SpectrumAnalyzer, 1.0" ), Name = "Spectrum Analyzer", BinDirectory = "../Plugins/SpectrumAnalyzerHost/1.0", Assembly = "SpectrumAnalyzerHost.dll", EntryPoint = "Keysight.SignalStudio.SpectrumAnalyzer.SpectrumAnalyzerHost", IsHost = true } );
+            m_installedPlugins.Add( new PluginInfo { Id = new PluginId( "TestHost, 1.0" ), Name = "Test Host", BinDirectory = "../Plugins/TestHost/1.0", Assembly = "TestHost.dll", EntryPoint = "Keysight.SignalStudio.Test.Host.TestHost", IsHost = true } );
         }
 
         public void Dispose()
