@@ -19,6 +19,27 @@ namespace Keysight.XFramework.Tests
         }
 
         [Fact]
+        public void WrappedConverterUsesTheGivenCulture()
+        {
+            var converter = TypeDescriptor.GetConverter(typeof(double)).GetValueConverter();
+            var saved = CultureInfo.CurrentCulture;
+            var savedUI = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("1,5", converter.ConvertToString(1.5));
+                Assert.Equal(2.5, converter.ConvertFromString("2,5", typeof(double)));
+                Assert.Equal("1.5", converter.ConvertToString(1.5, ValueConverterCulture.InvariantCulture));
+                Assert.Equal(2.5, converter.ConvertFromString("2.5", typeof(double), ValueConverterCulture.InvariantCulture));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+                CultureInfo.CurrentUICulture = savedUI;
+            }
+        }
+
+        [Fact]
         public void CulturesBecomeFormatProviders()
         {
             Assert.Same(CultureInfo.CurrentCulture, ValueConverterCulture.CurrentUICulture.ToFormatProvider());

@@ -36,6 +36,14 @@ namespace Keysight.XFramework.Tests
         }
 
         [Fact]
+        public void SetPrintsItsValue()
+        {
+            Instrumentation.Reset();
+            Instrumentation.Set("Levels", "Level", 7);
+            Assert.Contains("    " + "Level".PadRight(45) + " = 7", ReportLines());
+        }
+
+        [Fact]
         public void ResetClearsAndDisabledCountsNothing()
         {
             Instrumentation.Increment("Counts", "Hits");

@@ -52,6 +52,18 @@ namespace Keysight.XFramework.Tests
         }
 
         [Fact]
+        public void OtherPrefixAndSeparatorAreNotCached()
+        {
+            var first = Locator.Parse("/Root/Chan[2]/Gain#Value");
+            Assert.Equal("/Root/Chan[2]/Gain#Value", first.ToString());
+            Assert.Equal("Root.Chan[2].Gain#Value", first.ToString("", false, "."));
+
+            var second = Locator.Parse("/Root/Chan[2]/Gain#Value");
+            Assert.Equal("Root.Chan[2].Gain#Value", second.ToString("", false, "."));
+            Assert.Equal("/Root/Chan[2]/Gain#Value", second.ToString());
+        }
+
+        [Fact]
         public void ComparesAndRelates()
         {
             var other = Locator.Parse("/Root/Chan[2]/Gain");

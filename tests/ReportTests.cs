@@ -25,6 +25,15 @@ namespace Keysight.XFramework.Tests
         }
 
         [Fact]
+        public void LinesAreIndentedOnceWhicheverCallBeginsThem()
+        {
+            var report = new DiagnosticReport();
+            using (report.Indent())
+                report.Add("a").AddLine().Add("x=").AddLine("1").AddLine("y");
+            Assert.Equal("  a" + NL + "  x=1" + NL + "  y" + NL, report.ToString());
+        }
+
+        [Fact]
         public void EachAddMethodWritesItsSection()
         {
             Instrumentation.Increment("Reports", "Made");

@@ -391,7 +391,6 @@ public static class Instrumentation {
 
         public void Set(long value) {
             m_value = value;
-            m_count++;
         }
 
         public void Accumulate(long value) {
@@ -432,8 +431,7 @@ public static class Instrumentation {
             // Integer division at each step, so the average is truncated. Example: total 25,000
             // over 3 samples with divisor 10,000 gives 8,333 and then 0.
             Func<long, long, string> format = (n, d) => (n / d / m_divisor).ToString(CultureInfo.InvariantCulture).PadLeft(4);
-            // Needs a non-null min and max whenever the count is non-zero; a Value built only by
-            // Set has count but no min or max, and .Value throws on it.
+            // Needs a non-null min and max whenever the count is non-zero.
             Func<long?, string> formatL = (n) => (n.Value / m_divisor).ToString(CultureInfo.InvariantCulture).PadLeft(4);
             Func<long?, string> formatN = (n) => (n.Value).ToString(CultureInfo.InvariantCulture).PadLeft(4);
             if (m_count == 0)

@@ -234,9 +234,8 @@ public class Locator : IComparable<Locator>, IEquatable<Locator> {
     /// Returns the locator in string form
     /// </summary>
     public string ToString(string format, bool prefix, string separator) {
-        if (format == "") {
-            // Only the string for format "" is cached, and it is cached for the first prefix and
-            // separator used; later calls with other arguments get that same string.
+        if (format == "" && prefix && separator == Separator.ToString()) {
+            // Only the default form (format "", prefix, "/") is cached.
             return m_string = m_string ?? ToStringInternal(format, prefix, separator);
         }
         return ToStringInternal(format, prefix, separator);

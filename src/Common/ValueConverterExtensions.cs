@@ -39,8 +39,8 @@ public static class ValueConverterExtensions {
     }
 
     /// <summary>
-    /// Adapts a TypeConverter; the culture, type and parameter arguments are ignored and invariant
-    /// culture is always used.
+    /// Adapts a TypeConverter; the type and parameter arguments are ignored, and the culture is
+    /// turned into a CultureInfo by ToFormatProvider.
     /// </summary>
     private class WrappedConverter : ValueConverter {
         TypeConverter _typeConverter;
@@ -50,11 +50,11 @@ public static class ValueConverterExtensions {
         }
 
         public string ConvertToString(object value, ValueConverterCulture culture = ValueConverterCulture.CurrentUICulture, object parameter = null) {
-            return _typeConverter.ConvertToInvariantString(value);
+            return _typeConverter.ConvertToString(null, (System.Globalization.CultureInfo)culture.ToFormatProvider(), value);
         }
 
         public object ConvertFromString(string value, Type type, ValueConverterCulture culture = ValueConverterCulture.CurrentUICulture, object parameter = null) {
-            return _typeConverter.ConvertFromInvariantString(value);
+            return _typeConverter.ConvertFromString(null, (System.Globalization.CultureInfo)culture.ToFormatProvider(), value);
         }
     }
 

@@ -26,9 +26,10 @@ namespace Keysight.XFramework.Common.Infrastructure
         public DateTime ReportTime { get; private set; }
 
         /// <summary>
-        /// True right after a line break, so the next Add() writes the indent first.
+        /// True at the start of the report and right after a line break, so the next Add() writes
+        /// the indent first.
         /// </summary>
-        private bool lineStart;
+        private bool lineStart = true;
         private StringBuilder m_report = new StringBuilder();
 
         public DiagnosticReport()
@@ -98,12 +99,8 @@ namespace Keysight.XFramework.Common.Infrastructure
 
         public DiagnosticReport AddLine(params object[] items)
         {
-            // Always writes the indent, even when Add() has already started this line, so a mixed
-            // line gets indented twice.
-            m_report.Append(' ', IndentLevel);
-            m_report.AppendLine(string.Join("", items.Cast<object>().Select(o => ToString(o)).ToArray()));
-            lineStart = true;
-            return this;
+            // Indents only when Add() has not already started this line.
+            return Add(items).AddLine();
         }
 
         public void AddTimeAndVersion()
