@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Keysight.XFramework.Common;
 using Xunit;
 
@@ -90,6 +92,13 @@ namespace Keysight.XFramework.Tests
             Assert.Equal(2, indices.Count);
             Assert.Equal(4, indices[1]);
             Assert.Equal("/Root/Chan[]/Gain", Gain.GetNonindexedLocator().ToString());
+        }
+
+        [Fact]
+        public void SortsAncestorsFirstThenByPath()
+        {
+            var sorted = new SortedSet<Locator> { Locator.Parse("/b/a"), Gain, Locator.Parse("/a/b"), Root };
+            Assert.Equal(new[] { "/Root", "/Root/Chan[2]/Gain", "/a/b", "/b/a" }, sorted.Select(l => l.ToString()));
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using Keysight.XFramework.Common;
 using Keysight.XFramework.Model.Infrastructure;
 using Xunit;
@@ -60,6 +62,18 @@ namespace Keysight.XFramework.Tests
             }
             Assert.Contains(Path.GetFullPath(Path.Combine("..", "Plugins", "TestHost", "1.0")), output.ToString());
             Assert.NotNull(m_manager.ResolveType(plugin.Info, "Keysight.SignalStudio.Test.Host.Support.Origin", true));
+        }
+
+        [Fact]
+        public void PushedContextHoldsOnlyOnItsThread()
+        {
+            m_manager.PushContext(m_manager.LoadPlugin<HostApi>(TestHostId));
+            Exception error = null;
+            var other = new Thread(() => { try { Assembly.Load("TestHostSupport"); } catch (Exception e) { error = e; } });
+            other.Start();
+            other.Join();
+            Assert.IsType<FileNotFoundException>(error);
+            Assert.Equal("TestHostSupport", Assembly.Load("TestHostSupport").GetName().Name);
         }
 
         [Fact]

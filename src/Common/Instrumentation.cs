@@ -149,7 +149,10 @@ public static class Instrumentation {
     /// Clears the counters currently associated with the current instance.
     /// </summary>
     public static void Reset() {
-        Counters.Items.Clear();
+        lock (s_sync)
+        {
+            Counters.Items.Clear();
+        }
     }
 
     //Report Generation:

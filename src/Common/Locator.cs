@@ -321,6 +321,10 @@ public class Locator : IComparable<Locator>, IEquatable<Locator> {
         int numberOfTokens = 1;
         LocatorTokenFlags flags;
 
+        if (locatorString.Length == 0) {
+            return Empty;
+        }
+
         if (locatorString[0] == Locator.Separator) {
             currentStartPosition = 0;
             numberOfTokens = 0;
@@ -438,9 +442,13 @@ public class Locator : IComparable<Locator>, IEquatable<Locator> {
         } else if (IsDescendantOf(other)) {
             return 1;
         } else {
-            // Unrelated locators are ordered by hash code, so two different locators can compare
-            // as 0 and the order does not follow the path.
-            return this.GetHashCode().CompareTo(other.GetHashCode());
+            // Unrelated locators are ordered by their first differing token: name, then index.
+            int tokenNumber = 0;
+            while (m_tokens[tokenNumber].Equals(other.m_tokens[tokenNumber])) {
+                tokenNumber++;
+            }
+            int result = string.CompareOrdinal(m_tokens[tokenNumber].Name, other.m_tokens[tokenNumber].Name);
+            return result != 0 ? result : m_tokens[tokenNumber].Index.CompareTo(other.m_tokens[tokenNumber].Index);
         }
     }
 

@@ -79,8 +79,7 @@ public class ServiceContext : IUiServiceProvider, IDisposable {
 
     private void Add(Type type, Object instance) {
         if (instance == null) {
-            // The string goes in as the parameter name, not as the message.
-            throw new ArgumentNullException("Service cannot be null.");
+            throw new ArgumentNullException(nameof(instance), "Service cannot be null.");
         }
 
         // Checks only this context, so a child can register a type its ancestors already have and

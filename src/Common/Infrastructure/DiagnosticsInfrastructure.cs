@@ -238,7 +238,7 @@ namespace Keysight.XFramework.Common.Infrastructure
                     // The executable path is quoted so that folders with spaces still start.
                     // WaitForExit blocks until msinfo32 has finished writing, which can take a
                     // long time.
-                    Process process = Process.Start(processToStart, args);
+                    using Process process = Process.Start(processToStart, args);
                     process.WaitForExit();
                 }
                 catch (Exception ex)
@@ -265,13 +265,17 @@ namespace Keysight.XFramework.Common.Infrastructure
             {
                 mSInfoKey = mSInfoKey.OpenSubKey(@"Software\Microsoft\Shared Tools\MSInfo");
                 if (mSInfoKey != null)
+                {
                     msinfoExeObject = mSInfoKey.GetValue("Path");
+                    mSInfoKey.Dispose();
+                }
                 if (msinfoExeObject == null)
                 {
                     mSInfoKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Shared Tools Location");
                     if (mSInfoKey != null)
                     {
                         msinfoExeObject = mSInfoKey.GetValue("MSInfo");
+                        mSInfoKey.Dispose();
                         if (msinfoExeObject != null)
                             strPath = Path.Combine(msinfoExeObject.ToString(), "MSInfo32.exe");
                     }

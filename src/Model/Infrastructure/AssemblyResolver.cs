@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace Keysight.XFramework.Model.Infrastructure
 {
@@ -29,8 +30,7 @@ namespace Keysight.XFramework.Model.Infrastructure
         /// <summary>
         /// The current plugin being loaded (if there is one) on this thread. Null otherwise.
         /// </summary>
-        [ThreadStatic]
-        private PluginInfo context;
+        private ThreadLocal<PluginInfo> context = new ThreadLocal<PluginInfo>();
 
         /// <summary>
         /// A named list of shared assemblies not appearing here will be private to the requesting plugin.
@@ -119,7 +119,7 @@ namespace Keysight.XFramework.Model.Infrastructure
 
             // Still not loaded, so is it private? Asking for a private assembly outside
             // of a plugin load context will fail.
-            if (args.RequestingAssembly == null && context == null)
+            if (args.RequestingAssembly == null && context.Value == null)
                 return null;
 
             // Resolve according to the context the assembly was requested from, or the
@@ -127,7 +127,7 @@ namespace Keysight.XFramework.Model.Infrastructure
             PluginInfo probeContext = m_privateAssemblies.FirstOrDefault(keyvaluePair => keyvaluePair.Value.Contains(args.RequestingAssembly)).Key;
             // The owner of the requesting assembly is preferred. The thread's pushed context is
             // used only when no plugin owns the requester.
-            probeContext = probeContext ?? context;
+            probeContext = probeContext ?? context.Value;
             if (probeContext == null)
                 return null;
 
@@ -310,7 +310,7 @@ namespace Keysight.XFramework.Model.Infrastructure
         {
             // This overwrites, not stacks, the thread's context. Assemblies not owned by a plugin
             // set it to null.
-            context = GetPluginForAssembly(assembly);
+            context.Value = GetPluginForAssembly(assembly);
         }
 
         /// <summary>
