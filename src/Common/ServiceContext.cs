@@ -128,7 +128,7 @@ public class ServiceContext : IUiServiceProvider, IDisposable {
     /// Removes a service from the current context.
     /// </summary>
     public void Remove<T>() {
-        object instance = null;
+        object instance;
         if (m_services.TryGetValue(typeof(T), out instance)) {
             m_services.Remove(typeof(T));
             // Disposed only when no other registration in this context still refers to the same

@@ -81,7 +81,7 @@ namespace Keysight.XFramework.Common.Infrastructure
 
             // Each item is formatted with the static ToString below, so null items print "(null)"
             // and nothing throws.
-            m_report.Append(string.Join("", items.Cast<object>().Select(o => ToString(o)).ToArray()));
+            m_report.Append(string.Join("", items.Select(o => ToString(o)).ToArray()));
 
             return this;
         }

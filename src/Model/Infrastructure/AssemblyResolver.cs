@@ -104,8 +104,7 @@ namespace Keysight.XFramework.Model.Infrastructure
         /// </summary>
         public Assembly LoadPlugin(PluginInfo pluginInfo, string path)
         {
-            var assembly = LoadPrivateAssembly(pluginInfo, path);
-            return assembly;
+            return LoadPrivateAssembly(pluginInfo, path);
         }
 
         /// <summary>
@@ -323,8 +322,7 @@ namespace Keysight.XFramework.Model.Infrastructure
             List<Assembly> privates;
             if (!m_privateAssemblies.TryGetValue(plugin, out privates))
                 return null;
-            Type type = privates.Select(assembly => assembly.GetType(typeName, false)).FirstOrDefault(t => t != null);
-            return type;
+            return privates.Select(assembly => assembly.GetType(typeName, false)).FirstOrDefault(t => t != null);
         }
     }
 }
