@@ -120,7 +120,7 @@ namespace Keysight.XFramework.Common.Infrastructure
         {
             // Instrumentation is switched off while the report is built, so the report does not
             // record itself; the finally block restores the old state even if generation throws.
-            var temporarilyEnabled = Instrumentation.Enabled;
+            var wasEnabled = Instrumentation.Enabled;
             Instrumentation.Enabled = false;
             try
             {
@@ -130,7 +130,7 @@ namespace Keysight.XFramework.Common.Infrastructure
             }
             finally
             {
-                Instrumentation.Enabled = temporarilyEnabled;
+                Instrumentation.Enabled = wasEnabled;
             }
         }
 
